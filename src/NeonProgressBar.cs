@@ -18,10 +18,10 @@ internal sealed class NeonProgressBar : Control
         timer.Interval = 24;
         timer.Tick += delegate
         {
-            // Offset runs 0..Width+179 and wraps; the extra 180 keeps the sweep going past the
-            // right edge before restarting. Width 300 gives a cycle of 480 steps of 8, about 60
-            // ticks.
-            offset = (offset + 8) % Math.Max(1, Width + 180);
+            // Offset runs 0..Width+179 and wraps, or 0..Width+Width/3-1 once the segment is wider
+            // than 180, so the whole segment passes the right edge before restarting. Width 300
+            // gives a cycle of 480 steps of 8, about 60 ticks.
+            offset = (offset + 8) % Math.Max(1, Width + Math.Max(180, Width / 3));
             Invalidate();
         };
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -92,6 +93,26 @@ public class NeonProgressBarTests
         {
             bar.SetBounds(0, 0, 300, 1);
             Lit(bar);
+        }
+    }
+
+    [Fact]
+    public void WideBarSweepsPastTheRightEdgeBeforeWrapping()
+    {
+        using (NeonProgressBar bar = new NeonProgressBar())
+        {
+            bar.SetBounds(0, 0, 900, 20);
+            BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+            object timer = typeof(NeonProgressBar).GetField("timer", hidden).GetValue(bar);
+            MethodInfo onTick = typeof(Timer).GetMethod("OnTick", hidden);
+            int before = 0;
+            for (int i = 0; i < 160; i++)
+            {
+                onTick.Invoke(timer, new object[] { EventArgs.Empty });
+                int now = Lit(bar).Count;
+                Assert.True(before - now < 40, "a tick removed " + (before - now) + " lit pixels");
+                before = now;
+            }
         }
     }
 }
