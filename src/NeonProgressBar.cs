@@ -77,6 +77,7 @@ internal sealed class NeonProgressBar : Control
             g.SetClip(clipPath);
             g.FillRectangle(b, bar);
             g.Clip = oldClip;
+            oldClip.Dispose();
         }
     }
 
