@@ -46,7 +46,7 @@ internal sealed class NeonProgressBar : Control
         Graphics g = e.Graphics;
         g.SmoothingMode = SmoothingMode.AntiAlias;
         Rectangle outer = new Rectangle(0, 0, Width - 1, Height - 1);
-        using (GraphicsPath track = UpdaterFormPath(outer, Height / 2))
+        using (GraphicsPath track = RoundedRectanglePath(outer, Height / 2))
         using (SolidBrush brush = new SolidBrush(Color.FromArgb(180, 5, 10, 18)))
         using (Pen pen = new Pen(Color.FromArgb(150, 111, 255, 215), 1f))
         {
@@ -60,7 +60,7 @@ internal sealed class NeonProgressBar : Control
         int x = offset - segment;
         Rectangle bar = new Rectangle(x, 2, segment, Math.Max(1, Height - 4));
         using (LinearGradientBrush b = new LinearGradientBrush(bar, Color.FromArgb(20, 74, 255, 207), Color.FromArgb(240, 255, 50, 85), LinearGradientMode.Horizontal))
-        using (GraphicsPath clipPath = UpdaterFormPath(new Rectangle(2, 2, Width - 5, Height - 5), Height / 2))
+        using (GraphicsPath clipPath = RoundedRectanglePath(new Rectangle(2, 2, Width - 5, Height - 5), Height / 2))
         {
             ColorBlend blend = new ColorBlend();
             blend.Positions = new float[] { 0f, 0.35f, 0.68f, 1f };
@@ -81,7 +81,7 @@ internal sealed class NeonProgressBar : Control
         }
     }
 
-    private static GraphicsPath UpdaterFormPath(Rectangle bounds, int radius)
+    private static GraphicsPath RoundedRectanglePath(Rectangle bounds, int radius)
     {
         // Diameter is kept at least 2 so a control with height 0 or 1 still gets valid arcs.
         int diameter = Math.Max(2, radius * 2);
